@@ -1,5 +1,4 @@
 using HP.OCF.StateData;
-using HP.SupportFramework.CommonUI;
 using HP.SupportFramework.Common.Utilities;
 using BrisaZa.Models;
 using BrisaZa.Views;

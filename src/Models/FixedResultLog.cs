@@ -4,13 +4,10 @@ using System.IO;
 
 using HP.OCF.StateData;
 
-using BrisaZa.UI;
 using BrisaZa.Models;
 
 using Microsoft.Win32;
 
-using HP.OCF.EasyFixGUI.Utilities;
-using HP.OCF.EasyFixGUI;
 using HP.SupportFramework.Common.Utilities;
 
 namespace BrisaZa.Models

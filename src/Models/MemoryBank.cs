@@ -1,5 +1,3 @@
-using HP.OCF.EasyFixGUI.Utilities;
-using HP.SUPPORT.CF.StateData;
 using Microsoft.Win32;
 using System;
 using System.Net.NetworkInformation;

@@ -13,7 +13,7 @@ using System.Management;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using static BrisaZa.StateDataHelper;
+using static BrisaZa.Models.StateDataHelper;
 
 namespace BrisaZa.Models
 {

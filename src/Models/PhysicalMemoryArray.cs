@@ -1,5 +1,3 @@
-using HP.OCF.EasyFixGUI.Utilities;
-using HP.SUPPORT.CF.StateData;
 using System.Net.NetworkInformation;
 
 namespace BrisaZa.Models

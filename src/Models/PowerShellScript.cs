@@ -1,4 +1,3 @@
-using HP.OCF.EasyFixGUI.Utilities;
 using System;
 using System.Text;
 using System.Threading;

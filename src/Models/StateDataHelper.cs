@@ -1,22 +1,14 @@
-using HP.HPTools.StateData;
-using HP.OCF.EasyFixGUI.Utilities;
 using HP.OCF.StateData;
 using HP.SupportFramework.Common.Utilities;
-using HP.SupportFramework.Localization.Interface;
 using BrisaZa.Models;
-using BrisaZa.UI;
-using BrisaZa.UI.BatteryHealthCheck;
-using BrisaZa.UI.BatteryReplacement;
 using System.Windows;
-using static HP.HPTools.StateData.StateDataActionsIDs;
-using static BrisaZa.UI.BatteryHealthCheck.BatteryHealthCheckControl;
 
 namespace BrisaZa.Models
 {
     /// <summary>
     /// Percentages that make up the progress shown for a state-data run.
     /// </summary>
-    internal class StateDataOverallProgress
+    internal class StateDataProgressInfo
     {
         public int ActionPercentage { get; set; }
         public int CustomMessagesPercentage { get; set; }
@@ -27,7 +19,7 @@ namespace BrisaZa.Models
     internal class StateDataHelper
     {
         public static HP.OCF.StateData.StateDataHandler StateDataHandlerObject = null;
-        public static StateDataOverallProgress StateDataOverallProgress = new StateDataOverallProgress();
+        public static StateDataProgressInfo StateDataOverallProgress = new StateDataProgressInfo();
         /// <summary>
         /// NumActions stays last so that its value equals the number of actions listed before it.
         /// </summary>

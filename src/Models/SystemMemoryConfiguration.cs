@@ -1,6 +1,4 @@
-using HP.OCF.EasyFixGUI.Utilities;
 using HP.SupportFramework.Common.Utilities;
-using HP.SupportFramework.Common.WMI;
 using System;
 using System.Linq;
 using System.Management;

@@ -1,4 +1,3 @@
-using HP.SupportFramework.Common.Interfaces;
 using HP.SupportFramework.UI.Navigation;
 using HP.SupportFramework.UI.ViewModel;
 using BrisaZa.Models;

@@ -11,7 +11,7 @@ using HP.OCF.StateData;
 using HP.SupportFramework.Common.Utilities;
 using HP.SupportFramework.UI.ViewModel;
 using BrisaZa.Models;
-using BrisaZa.Models.OfficeStatus;
+using static BrisaZa.Models.OfficeStatus;
 using BrisaZa.Views.UserControls;
 
 namespace BrisaZa.ViewModels

@@ -23,7 +23,7 @@ namespace BrisaZa.ViewModels
         /// Per-user key under HKEY_CURRENT_USER; the value stored there is "welcome", the inverse
         /// of IsHideWelcome.
         /// </summary>
-        string _keyName = @"Software\" + CommonUtils.ObveTix() + @"\HPSF\" + CommonUtils.AppName;
+        string _keyName = @"Software\" + CommonUtils.GetHPPath() + @"\HPSF\" + CommonUtils.AppName;
 
         public System.Windows.Input.ICommand SaveCommand
         {

@@ -2,6 +2,7 @@ using System;
 using System.Security.Principal;
 using HP.SupportFramework.Common.Utilities;
 using System.Globalization;
+using TaskScheduler;
 
 namespace LordaRix.ScheduleTask
 {

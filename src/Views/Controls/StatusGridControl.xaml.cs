@@ -72,7 +72,7 @@ namespace BrisaZa.Views.Controls
                 var driverStatusVM = DataContext as ViewModels.OperatingSystemStatusVM;
                 // With no view model or list, the count is empty and the message starts with a
                 // space.
-                copiableText.Message = $"{driverStatusVM?.ElneVex?.Count} {copiableText.Message}";
+                copiableText.Message = $"{driverStatusVM?.HPDriversAndSoftwareDetails?.Count} {copiableText.Message}";
             }
         }
     }
