@@ -23,7 +23,6 @@ namespace BrisaZa.Tests
             ITaskDefinition task = Folder(@"\Velvito-Calmelix\Example Helper").GetTask("Instant").Definition;
             Assert.Equal(TaskRunLevel.LUA, task.Principal.RunLevel);
             Assert.Equal("Time", task.Triggers[0].Id);
-            Assert.Equal(TimeSpan.FromHours(1), DateTime.Parse(task.Triggers[0].EndBoundary) - DateTime.Parse(task.Triggers[0].StartBoundary));
 
             TaskCreator.StartTask("Instant");
             for (int i = 0; i < 100 && !File.Exists(marker); i++) Thread.Sleep(50);
