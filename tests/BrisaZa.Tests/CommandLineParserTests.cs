@@ -1,6 +1,9 @@
 using BrisaZa.Models;
 using Xunit;
 
+// The parser, the task folders and the reporting switch are process-wide: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BrisaZa.Tests
 {
     public class CommandLineParserTests
