@@ -55,14 +55,12 @@ namespace TaskScheduler
 
     public interface IRegisteredTask
     {
-        string Name { get; }
         ITaskDefinition Definition { get; }
         void Run(object parameters);
     }
 
     public interface ITaskFolder
     {
-        string Path { get; }
         ITaskFolder CreateFolder(string name, object sddl);
         IRegisteredTask RegisterTaskDefinition(string name, ITaskDefinition definition, int flags, object userId, object password, TaskLogonType logonType, object sddl);
         IRegisteredTask GetTask(string name);
@@ -151,13 +149,11 @@ namespace TaskScheduler
 
     public class RegisteredTask : IRegisteredTask
     {
-        public RegisteredTask(string name, ITaskDefinition definition)
+        public RegisteredTask(ITaskDefinition definition)
         {
-            Name = name;
             Definition = definition;
         }
 
-        public string Name { get; }
         public ITaskDefinition Definition { get; }
 
         /// <summary>
@@ -205,7 +201,7 @@ namespace TaskScheduler
 
         public IRegisteredTask RegisterTaskDefinition(string name, ITaskDefinition definition, int flags, object userId, object password, TaskLogonType logonType, object sddl)
         {
-            return tasks[name] = new RegisteredTask(name, definition);
+            return tasks[name] = new RegisteredTask(definition);
         }
 
         public IRegisteredTask GetTask(string name)
