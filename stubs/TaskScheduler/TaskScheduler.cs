@@ -115,24 +115,26 @@ namespace TaskScheduler
         }
     }
 
-    public class Trigger : ILogonTrigger, ITimeTrigger
+    public class Trigger : ITrigger
     {
-        public Trigger(TaskTriggerType type)
-        {
-            Type = type;
-        }
-
-        public TaskTriggerType Type { get; }
         public string Id { get; set; }
         public string StartBoundary { get; set; }
         public string EndBoundary { get; set; }
+    }
+
+    public class LogonTrigger : Trigger, ILogonTrigger
+    {
+    }
+
+    public class TimeTrigger : Trigger, ITimeTrigger
+    {
     }
 
     public class TriggerCollection : List<ITrigger>
     {
         public ITrigger Create(TaskTriggerType type)
         {
-            ITrigger trigger = new Trigger(type);
+            ITrigger trigger = type == TaskTriggerType.Logon ? new LogonTrigger() : (ITrigger)new TimeTrigger();
             Add(trigger);
             return trigger;
         }

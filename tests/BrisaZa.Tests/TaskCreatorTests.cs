@@ -22,6 +22,7 @@ namespace BrisaZa.Tests
             Assert.True(TaskCreator.CreateInstantTask("Instant", "Runs once", "touch", marker));
             ITaskDefinition task = Folder(@"\Velvito-Calmelix\Example Helper").GetTask("Instant").Definition;
             Assert.Equal(TaskRunLevel.LUA, task.Principal.RunLevel);
+            Assert.IsAssignableFrom<ITimeTrigger>(task.Triggers[0]);
             Assert.Equal("Time", task.Triggers[0].Id);
 
             TaskCreator.StartTask("Instant");
