@@ -18,7 +18,8 @@ namespace BrisaZa
             if (DebugLog.IsDebug) DebugLog.LogDebugMessage("============Start session============ " + CommonUtils.AppName + " " + CommonUtils.AppVersion, DebugLog.IndentType.None);
 
             CustomProtocolManager customProtocolManager = new CustomProtocolManager();
-            if (customProtocolManager.ParsingError || customProtocolManager.RegisteringActionRequested() || customProtocolManager.UnregisteringActionRequested())
+            if (customProtocolManager.ParsingError || customProtocolManager.RegisteringActionRequested() || customProtocolManager.UnregisteringActionRequested()
+                || CommandLineParser.Register || CommandLineParser.Unregister)
             {
                 Shutdown(0);
                 return;
