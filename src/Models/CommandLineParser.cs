@@ -74,7 +74,9 @@ namespace BrisaZa.Models
                 Input = InputParameters.ToLower();
 
                 // The prefix is compared in lower case, so the scheme part is case-insensitive.
-                if (Input.Equals(launcherprotocol)) // the protocol prefix without any parameters is also a valid case
+                // The trailing slash of a bare "brisaza://" was stripped above, so that form is
+                // matched with it put back.
+                if (Input.Equals(launcherprotocol) || (Input + "/").Equals(launcherprotocol)) // the protocol prefix without any parameters is also a valid case
                 {
                     return true;
                 }

@@ -146,8 +146,14 @@ namespace BrisaZa.Models
 				// Process.Start resolves the bare file name against the working directory, so this
 				// has to come before the start.
 				Directory.SetCurrentDirectory(HPSACommon.ParentPath);
-				Process.Start(psi);
-				Directory.SetCurrentDirectory(currDir1);
+				try
+				{
+					Process.Start(psi);
+				}
+				finally
+				{
+					Directory.SetCurrentDirectory(currDir1);
+				}
 			}
 			catch (Exception ex)
 			{
@@ -227,10 +233,17 @@ namespace BrisaZa.Models
 				tmpDir = Directory.GetCurrentDirectory();
 				Directory.SetCurrentDirectory("..");
 			}
-			object retObj = DynamicInvoke.Invoke(defaultNameSpace, className, methodName, arguments, null, false, false);
-			if (HPSACommon.IsHPSA9OrHigher)
+			object retObj;
+			try
 			{
-				Directory.SetCurrentDirectory(tmpDir);
+				retObj = DynamicInvoke.Invoke(defaultNameSpace, className, methodName, arguments, null, false, false);
+			}
+			finally
+			{
+				if (HPSACommon.IsHPSA9OrHigher)
+				{
+					Directory.SetCurrentDirectory(tmpDir);
+				}
 			}
 			// Cast fails if the invoked member returns a different type than T.
 			return (T)retObj;
@@ -280,12 +293,13 @@ namespace BrisaZa.Models
 
 				// Needs write access to HKLM; if the key is missing or access is denied, the error
 				// is only logged.
-				RegistryKey keyHPOSC = Registry.LocalMachine.OpenSubKey(keyName, true);
-
-				// UTC in sortable form with an explicit Z, e.g. "2020-01-02T03:04:05Z".
-				string timeStamp = System.DateTime.UtcNow.ToString("s") + "Z";
-				keyHPOSC.SetValue("LastRun", timeStamp);
-				keyHPOSC.SetValue("OverallResult", (int)resultId);
+				using (RegistryKey keyHPOSC = Registry.LocalMachine.OpenSubKey(keyName, true))
+				{
+					// UTC in sortable form with an explicit Z, e.g. "2020-01-02T03:04:05Z".
+					string timeStamp = System.DateTime.UtcNow.ToString("s") + "Z";
+					keyHPOSC.SetValue("LastRun", timeStamp);
+					keyHPOSC.SetValue("OverallResult", (int)resultId);
+				}
 			}
 			catch (Exception ex)
 			{

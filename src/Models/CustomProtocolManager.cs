@@ -110,10 +110,11 @@ namespace BrisaZa.Models
 			{
 				// CreateSubKey creates the key if it is missing, unlike the OpenSubKey used when
 				// removing.
-				RegistryKey appRegistryKey = Registry.LocalMachine.CreateSubKey(_keyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
-
-				appRegistryKey.SetValue("StateDataSupport", true);
-				appRegistryKey.SetValue("StateDataSupportVersion", "1.0.0.0");
+				using (RegistryKey appRegistryKey = Registry.LocalMachine.CreateSubKey(_keyName, RegistryKeyPermissionCheck.ReadWriteSubTree))
+				{
+					appRegistryKey.SetValue("StateDataSupport", true);
+					appRegistryKey.SetValue("StateDataSupportVersion", "1.0.0.0");
+				}
 			}
 			catch (Exception ex)
 			{
@@ -124,12 +125,13 @@ namespace BrisaZa.Models
 		{
 			try
 			{
-				RegistryKey appRegistryKey = Registry.LocalMachine.OpenSubKey(_keyName, true);
-
-				// DeleteValue throws if the value is absent, so a missing first value also skips
-				// deleting the second.
-				appRegistryKey.DeleteValue("StateDataSupport");
-				appRegistryKey.DeleteValue("StateDataSupportVersion");
+				using (RegistryKey appRegistryKey = Registry.LocalMachine.OpenSubKey(_keyName, true))
+				{
+					// DeleteValue throws if the value is absent, so a missing first value also skips
+					// deleting the second.
+					appRegistryKey.DeleteValue("StateDataSupport");
+					appRegistryKey.DeleteValue("StateDataSupportVersion");
+				}
 			}
 			catch (Exception ex)
 			{

@@ -121,8 +121,13 @@ namespace BrisaZa.Models
         /// <param name="BuildNumber">Windows build revision. (e.g. 19043 => 21H1)</param>
         protected void GetWindowsVersion(out uint WindowsVersion, out uint BuildNumber)
         {
-            string strBuildNumber = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion").GetValue("CurrentBuildNumber").ToString();
-            string[] strVersion = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion").GetValue("ProductName").ToString().Split(" ".ToCharArray());
+            string strBuildNumber;
+            string[] strVersion;
+            using (RegistryKey currentVersion = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+            {
+                strBuildNumber = currentVersion.GetValue("CurrentBuildNumber").ToString();
+                strVersion = currentVersion.GetValue("ProductName").ToString().Split(" ".ToCharArray());
+            }
             // Only the first two words are kept, and splitting on space, dot and dash isolates the
             // version number even in forms such as "10.0" or "10-x".
             string strVersionVerification = strVersion[0] + " " + strVersion[1];
@@ -188,6 +193,7 @@ namespace BrisaZa.Models
         public virtual bool Run()
         {
             bool bRunOk = false;
+            System.Timers.Timer updateStatusTimer = null;
             try
             {
                 if (DebugLog.IsDebug)
@@ -198,7 +204,7 @@ namespace BrisaZa.Models
                 PowerShellScript psScript = new PowerShellScript(this);
                 WorkingFolder = psScript.WorkingFolder;
 
-                System.Timers.Timer updateStatusTimer = new System.Timers.Timer();
+                updateStatusTimer = new System.Timers.Timer();
                 // The interval is in seconds and the timer works in milliseconds, so 5 gives 5000
                 // ms.
                 updateStatusTimer.Interval = StateDataPostingInterval * 1000;
@@ -228,6 +234,7 @@ namespace BrisaZa.Models
             }
             catch (Exception ex)
             {
+                updateStatusTimer?.Stop();
                 if (DebugLog.IsDebug)
                 {
                     DebugLog.LogDebugMessage($"Exception in virual bool Run(): {ex.Message}");

@@ -35,7 +35,8 @@ namespace BrisaZa.Models
                 GetTimeoutDefinition();
                 GetStateDataPostingInterval();
                 // If any constructor throws, the catch leaves the dictionary partly filled, and a
-                // later Run for an absent type throws KeyNotFoundException, which Run catches.
+                // later Run for an absent type throws KeyNotFoundException, which Run catches and
+                // reports as a failed run.
                 _easyFixCabs.Clear();
                 easyFixCab = new BITSDiagnostic(cancellationToken,Timeout, StateDataPostingInterval);
                 _easyFixCabs[easyFixCab.Type] = easyFixCab;
@@ -53,7 +54,13 @@ namespace BrisaZa.Models
                 _easyFixCabs[easyFixCab.Type] = easyFixCab;
                 
             }
-            catch {}
+            catch (Exception e)
+            {
+                if (DebugLog.IsDebug)
+                {
+                    DebugLog.LogDebugMessage($"Exception in EasyFixManager(): {e.Message}");
+                }
+            }
         }
 
         private void GetTimeoutDefinition()
@@ -70,7 +77,10 @@ namespace BrisaZa.Models
                     var nkey = @"SOFTWARE\" + hpPath + @"\HPActiveSupport\Resources\BrisaZa";
                     // OpenSubKey returns null when the key is absent, so the write throws and the
                     // catch falls back to the default without storing it.
-                    Registry.LocalMachine.OpenSubKey(nkey, true).SetValue("EasyfixScriptsTimeoutInSeconds", _defaultTimeout, RegistryValueKind.DWord);
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(nkey, true))
+                    {
+                        key.SetValue("EasyfixScriptsTimeoutInSeconds", _defaultTimeout, RegistryValueKind.DWord);
+                    }
                     Val = _defaultTimeout;
                 }
 
@@ -98,7 +108,10 @@ namespace BrisaZa.Models
                 if (Val == null || Val.GetType() != typeof(System.Int32) || Convert.ToDouble(Val) < 5)
                 {
                     var nkey = @"SOFTWARE\" + hpPath + @"\HPActiveSupport\Resources\BrisaZa";
-                    Registry.LocalMachine.OpenSubKey(nkey, true).SetValue("StateDataPostingIntervalInSeconds", _defaultStateDataPostingInterval, RegistryValueKind.DWord);
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(nkey, true))
+                    {
+                        key.SetValue("StateDataPostingIntervalInSeconds", _defaultStateDataPostingInterval, RegistryValueKind.DWord);
+                    }
                     Val = _defaultStateDataPostingInterval;
                 }
 
@@ -118,10 +131,10 @@ namespace BrisaZa.Models
         /// <summary>
         /// Run easyfix script para type
         /// </summary>
-        /// <returns></returns>
+        /// <returns>true only when the package is supported and its run succeeded</returns>
         public bool Run(EasyFixType easyFixType, out EasyFixResultReport easyFixResultReport)
         {
-            bool result = true;
+            bool result = false;
             easyFixResultReport = null;
             try
             {
@@ -135,6 +148,7 @@ namespace BrisaZa.Models
                     if (_easyFixCabs[easyFixType].Run())
                     {
                         easyFixResultReport = _easyFixCabs[easyFixType].GetResults();
+                        result = true;
                     }
                     else if (_easyFixCabs[easyFixType].TimeoutOccurred && CommandLineParser.IsSilentMode)
                     {
@@ -148,9 +162,13 @@ namespace BrisaZa.Models
                     easyFixResultReport.WindowsVersionError = _easyFixCabs[easyFixType].WindowsVersionErrorMessage ;
                 }
                 // Overall progress advances by one action's share even when the run failed or was
-                // unsupported, and the action is always posted as SUCCESS at 100.
-                StateDataHelper.StateDataOverallProgress.OverallProgress = StateDataHelper.StateDataOverallProgress.OverallProgress + StateDataHelper.StateDataOverallProgress.ActionPercentage;
-                StateDataHelper.StateDataHandlerObject?.PostUpdateActionStatus((int)easyFixType, StateData_ActionStatus.SUCCESS, null, 100, StateDataHelper.StateDataOverallProgress.OverallProgress);
+                // unsupported; the action is posted at 100 as SUCCESS only when the run succeeded,
+                // and as FINISHED otherwise.
+                lock (StateDataHelper.StateDataOverallProgress)
+                {
+                    StateDataHelper.StateDataOverallProgress.OverallProgress = StateDataHelper.StateDataOverallProgress.OverallProgress + StateDataHelper.StateDataOverallProgress.ActionPercentage;
+                }
+                StateDataHelper.StateDataHandlerObject?.PostUpdateActionStatus((int)easyFixType, result ? StateData_ActionStatus.SUCCESS : StateData_ActionStatus.FINISHED, null, 100, StateDataHelper.StateDataOverallProgress.OverallProgress);
             }
             catch(Exception e)
             {

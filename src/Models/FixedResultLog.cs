@@ -203,7 +203,10 @@ namespace BrisaZa.Models
                 string hPActiveSupportKeyPath = @"SOFTWARE\" + HPSACommon.Set64BitPath() + CommonUtils.GetHPPath() + "\\HPActiveSupport\\Resources\\BrisaZa";
                 // Throws if the key is missing, because OpenSubKey returns null then; the catch
                 // logs it and nothing is saved.
-                Registry.LocalMachine.OpenSubKey(hPActiveSupportKeyPath, true).SetValue("FixedResultsLog", ms.ToArray(), RegistryValueKind.Binary);
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(hPActiveSupportKeyPath, true))
+                {
+                    key.SetValue("FixedResultsLog", ms.ToArray(), RegistryValueKind.Binary);
+                }
             }
             catch (Exception e)
             {

@@ -55,8 +55,9 @@ namespace BrisaZa.Models
         }
 
         /// <summary>
-        /// Returns true whenever the script was started or skipped, because retVal is never
-        /// changed; callers learn about a timeout or cancellation only through TimeoutOccurred.
+        /// Returns true whenever the script was started or skipped, and false when creating or
+        /// running the pipeline threw; callers learn about a timeout or cancellation only through
+        /// TimeoutOccurred.
         /// </summary>
         public bool Run(CancellationToken cancellationToken)
         {
@@ -116,6 +117,7 @@ namespace BrisaZa.Models
             }
             catch (Exception e)
             {
+                retVal = 1;
                 if (HP.SupportFramework.Common.Utilities.DebugLog.IsDebug)
                 {
                     HP.SupportFramework.Common.Utilities.DebugLog.LogDebugMessage("Exception in PowerShell Run(): " + e.Message, HP.SupportFramework.Common.Utilities.DebugLog.IndentType.None);

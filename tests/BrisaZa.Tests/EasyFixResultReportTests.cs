@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using BrisaZa.Models;
 using Xunit;
 
@@ -71,6 +72,17 @@ namespace BrisaZa.Tests
 
             Assert.False(report.HasErrors);
             Assert.True((DateTime.Now - report.RunDate).Duration() < TimeSpan.FromMinutes(1));
+        }
+
+        [Fact]
+        public void ManagerRunOfAMissingPackageFails()
+        {
+            // Under Mono the packages can't be built (the views' assemblies are Windows-only), so
+            // the manager holds none and a run finds no package.
+            EasyFixResultReport report;
+
+            Assert.False(new EasyFixManager(CancellationToken.None).Run(EasyFixType.BITSDiagnostic, out report));
+            Assert.Null(report);
         }
 
         [Fact]
