@@ -196,10 +196,12 @@ namespace BrisaZa.ViewModels
             try
             {
                 string keyPath = "SOFTWARE\\" + HPSACommon.Set64BitPath() + CommonUtils.GetHPPath() + "\\HPActiveSupport\\Resources\\BrisaZa";
-                if (Registry.LocalMachine.OpenSubKey(keyPath, true) == null)
+                RegistryKey key = Registry.LocalMachine.OpenSubKey(keyPath, true);
+                if (key == null)
                 {
-                    Registry.LocalMachine.CreateSubKey(keyPath);
+                    key = Registry.LocalMachine.CreateSubKey(keyPath);
                 }
+                key.Dispose();
             }
             catch (Exception exception)
             {

@@ -1161,7 +1161,7 @@ namespace BrisaZa.ViewModels
         }
 
         /// <summary>
-        /// Null input gives Hidden. A single entry whose status is the translated error text or
+        /// Null input gives Hidden. A single entry whose status is the _Error placeholder or
         /// "Not Run" also gives Hidden. Every other case gives Visible, including an empty list and
         /// lists with two or more entries.
         /// </summary>
@@ -1175,7 +1175,7 @@ namespace BrisaZa.ViewModels
             else if (hasError.Count == 1)
             {
                 string status = hasError.First().HPInternalStatus;
-                if (status == CommonUtils.GetTranslationFor("_Error") ||
+                if (status == _Error ||
                 status == CommonUtils.GetTranslationFor("OSC_Easy_Fix_Not_Run"))
                 {
                     visibility = Visibility.Hidden;

@@ -39,16 +39,17 @@ namespace BrisaZa.ViewModels
                 {
                     // Opened read-only; a missing key means the user never chose, so the welcome
                     // screen is shown.
-                    RegistryKey objKey = Registry.CurrentUser.OpenSubKey(_keyName);
-
-                    if (objKey == null)
+                    using (RegistryKey objKey = Registry.CurrentUser.OpenSubKey(_keyName))
                     {
-                        return false;
-                    }
+                        if (objKey == null)
+                        {
+                            return false;
+                        }
 
-                    // A missing value defaults to "True" (show welcome), giving false here; a
-                    // value that is not a boolean throws and also falls back to false.
-                    return !Convert.ToBoolean(objKey.GetValue("welcome", "True"));
+                        // A missing value defaults to "True" (show welcome), giving false here; a
+                        // value that is not a boolean throws and also falls back to false.
+                        return !Convert.ToBoolean(objKey.GetValue("welcome", "True"));
+                    }
                 }
                 catch (Exception e)
                 {
@@ -75,7 +76,10 @@ namespace BrisaZa.ViewModels
                     }
 
                     // Stored inverted: hiding the welcome screen writes welcome = False.
-                    objKey.SetValue("welcome", !value);
+                    using (objKey)
+                    {
+                        objKey.SetValue("welcome", !value);
+                    }
                 }
                 catch (Exception e)
                 {

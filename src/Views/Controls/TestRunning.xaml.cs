@@ -187,12 +187,18 @@ namespace BrisaZa.Views.Controls
 		{
 
 
-			// Takes the second word of the product name as the major version, e.g. "Windows 10
-			// Pro" gives 10.
-			int BackgroundBitsMajorVersion = int.Parse(Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("ProductName").ToString().Split(" .-".ToCharArray())[1]);
-			// The build number is the text before the first dot of BuildLabEx, e.g.
-			// "19041.1.amd64fre" gives 19041.
-			int BackgroundBitsMinorVersion = int.Parse(Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("BuildLabEx").ToString().Split(".".ToCharArray())[0]);
+			int BackgroundBitsMajorVersion;
+			int BackgroundBitsMinorVersion;
+			using (Microsoft.Win32.RegistryKey currentVersion = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion"))
+			{
+				// Takes the second word of the product name as the major version, e.g. "Windows 10
+				// Pro" gives 10; a second word that is no number, as in "Windows Server 2019",
+				// gives 0.
+				int.TryParse(currentVersion.GetValue("ProductName").ToString().Split(" .-".ToCharArray())[1], out BackgroundBitsMajorVersion);
+				// The build number is the text before the first dot of BuildLabEx, e.g.
+				// "19041.1.amd64fre" gives 19041.
+				BackgroundBitsMinorVersion = int.Parse(currentVersion.GetValue("BuildLabEx").ToString().Split(".".ToCharArray())[0]);
+			}
 			// The message is shown only on Windows 10 or later from build 10240 on.
 			bool shouldShowBITSMessage = BackgroundBitsMajorVersion >= 10 && (BackgroundBitsMinorVersion >= 10240);
 
