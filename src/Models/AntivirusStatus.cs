@@ -108,21 +108,23 @@ namespace BrisaZa.Models
                 _installedAntivirus.Clear();
                 // SecurityCenter2 exists only on client editions of Windows; where it is missing
                 // the query throws and the list stays empty.
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"\\" + System.Environment.MachineName + "\\root\\SecurityCenter2", "SELECT displayName, productState FROM AntivirusProduct");
-
-                foreach (ManagementObject obj in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"\\" + System.Environment.MachineName + "\\root\\SecurityCenter2", "SELECT displayName, productState FROM AntivirusProduct"))
+                using (ManagementObjectCollection antivirusProducts = searcher.Get())
                 {
-                    AntivirusInfo info = new AntivirusInfo();
-                    info.Name = obj["displayName"].ToString();
-                    info.State = UInt32.Parse(obj["productState"].ToString());
-                    info.Version = getAntivirusVersion(info.Name);
-                    // The first lookup searches the 32-bit (WOW6432Node) uninstall branch; if
-                    // nothing matches, the native branch is searched.
-                    if (info.Version == CommonUtils.GetTranslationFor("OSC_Not_Available"))
+                    foreach (ManagementObject obj in antivirusProducts)
                     {
-                        info.Version = getAntivirusVersion(info.Name,null);
+                        AntivirusInfo info = new AntivirusInfo();
+                        info.Name = obj["displayName"].ToString();
+                        info.State = UInt32.Parse(obj["productState"].ToString());
+                        info.Version = getAntivirusVersion(info.Name);
+                        // The first lookup searches the 32-bit (WOW6432Node) uninstall branch; if
+                        // nothing matches, the native branch is searched.
+                        if (info.Version == CommonUtils.GetTranslationFor("OSC_Not_Available"))
+                        {
+                            info.Version = getAntivirusVersion(info.Name,null);
+                        }
+                        _installedAntivirus.Add(info);
                     }
-                    _installedAntivirus.Add(info);
                 }
             }
             catch (Exception e)

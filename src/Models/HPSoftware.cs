@@ -53,25 +53,28 @@ namespace BrisaZa.Models
         {
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPSignedDriver");
-                foreach (ManagementObject driver in searcher.Get())
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPSignedDriver"))
+                using (ManagementObjectCollection drivers = searcher.Get())
                 {
-
-                    // WMI can report a null DeviceName for some drivers; those rows are skipped
-                    // rather than added with no name.
-                    string displayName = (driver.GetPropertyValue("DeviceName") != null ? driver.GetPropertyValue("DeviceName").ToString().Trim() : null);
-                    if (!string.IsNullOrEmpty(displayName))
+                    foreach (ManagementObject driver in drivers)
                     {
-                        string publisher = (driver.GetPropertyValue("Manufacturer") != null ? driver.GetPropertyValue("Manufacturer").ToString().Trim() : null);
-                        if (isHPSoftware(displayName, publisher))
+
+                        // WMI can report a null DeviceName for some drivers; those rows are skipped
+                        // rather than added with no name.
+                        string displayName = (driver.GetPropertyValue("DeviceName") != null ? driver.GetPropertyValue("DeviceName").ToString().Trim() : null);
+                        if (!string.IsNullOrEmpty(displayName))
                         {
-                            SoftwareItem hpDriver = new SoftwareItem();
-                            hpDriver.Name = displayName.ToString();
-                            // The publisher is stored as a fixed string, so every matched variant
-                            // of the vendor name reads the same in the output.
-                            hpDriver.Publisher = "HP Inc.";
-                            hpDriver.Version = Convert.ToString(driver.GetPropertyValue("DriverVersion"));
-                            _hpDriverList.Add(hpDriver);
+                            string publisher = (driver.GetPropertyValue("Manufacturer") != null ? driver.GetPropertyValue("Manufacturer").ToString().Trim() : null);
+                            if (isHPSoftware(displayName, publisher))
+                            {
+                                SoftwareItem hpDriver = new SoftwareItem();
+                                hpDriver.Name = displayName.ToString();
+                                // The publisher is stored as a fixed string, so every matched variant
+                                // of the vendor name reads the same in the output.
+                                hpDriver.Publisher = "HP Inc.";
+                                hpDriver.Version = Convert.ToString(driver.GetPropertyValue("DriverVersion"));
+                                _hpDriverList.Add(hpDriver);
+                            }
                         }
                     }
                 }

@@ -23,9 +23,9 @@ namespace BrisaZa.Models
             set
             {
                 _version = value;
-                // Setting Version also sets Name through the table below; any version not in the
-                // table throws KeyNotFoundException.
-                _name = _officeVersion[value];
+                // Setting Version also sets Name through the table below; a version not in the
+                // table, such as 19 or 21, is named "Office" and its number.
+                _name = _officeVersion.ContainsKey(value) ? _officeVersion[value] : "Office " + value;
             }
         }
 
@@ -47,7 +47,7 @@ namespace BrisaZa.Models
         private bool _licensed;		// True if this version is licensed, false otherwise
         /// <summary>
         /// The empty key maps an unset version to an empty name. No "13" entry exists, so that
-        /// number has no name.
+        /// number has no name of its own.
         /// </summary>
         private static Dictionary<string, string> _officeVersion = new Dictionary<string, string>()
         {

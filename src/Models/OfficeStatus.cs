@@ -63,12 +63,11 @@ namespace BrisaZa.Models
                         OfficeInfo info = new OfficeInfo();
                         // For example, "Office 15, OfficeProPlus edition" becomes
                         // "15,officeproplusedition" and then "15" after the cut below. A
-                        // description with no comma makes IndexOf return -1, Remove throws, and
-                        // the rest of the items are skipped.
+                        // description with no comma is kept whole.
                         string ver = item["Description"].ToString().ToLower().Replace("office", "").Replace(" ", "");
 
                         // Keep only the version number before the first comma.
-                        ver = ver.Remove(ver.IndexOf(','));
+                        ver = ver.Split(',')[0];
 
                         info.Version = ver;
                         // A LicenseStatus of 1 is the only value treated as licensed.

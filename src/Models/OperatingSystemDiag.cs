@@ -222,21 +222,23 @@ namespace BrisaZa.Models
             
             //OSDetails
             //Microsoft\Windows NT\CurrentVersion
+            // Opened once for all the reads below, and disposed when they are done.
+            RegistryKey currentVersionKey = null;
             try
             {
-                
+                currentVersionKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion");
                 
                 
                 try
                 {
                     // ReleaseId is tried first. If the value is absent, the ToString on null
                     // throws and CurrentVersion is read instead.
-                    _OSVersion = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("ReleaseId").ToString();
+                    _OSVersion = currentVersionKey.GetValue("ReleaseId").ToString();
                 }
                 catch
                 {
 
-                    _OSVersion = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("CurrentVersion").ToString();
+                    _OSVersion = currentVersionKey.GetValue("CurrentVersion").ToString();
                 }
 
                 string[] OSSplit = null;
@@ -246,7 +248,7 @@ namespace BrisaZa.Models
                     // The basic name is the first two space-separated words of ProductName, for
                     // example "Windows 10" from "Windows 10 Pro". A ProductName with fewer than
                     // two words falls through to the full name.
-                    OSSplit = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("ProductName").ToString().Split(" ".ToCharArray());
+                    OSSplit = currentVersionKey.GetValue("ProductName").ToString().Split(" ".ToCharArray());
                     _OSBasicName = OSSplit[0] + " " + OSSplit[1];
                 }
                 catch
@@ -260,24 +262,24 @@ namespace BrisaZa.Models
                 
                 try
                 {
-                    _OSBuildNumber = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("CurrentBuildNumber").ToString();
+                    _OSBuildNumber = currentVersionKey.GetValue("CurrentBuildNumber").ToString();
                 }
                 catch
                 {
                     // BuildLabEx is dot-separated with the build number first, so segment 0
                     // replaces CurrentBuildNumber.
-                    OSSplit = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("BuildLabEx").ToString().Split(".".ToCharArray());
+                    OSSplit = currentVersionKey.GetValue("BuildLabEx").ToString().Split(".".ToCharArray());
                     _OSBuildNumber = OSSplit[0];
                 }
                 
                 try
                 {
-                    _osUBR = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("UBR").ToString();
+                    _osUBR = currentVersionKey.GetValue("UBR").ToString();
                 }
                 catch
                 {
                     // Segment 1 of BuildLabEx is used as the update revision when UBR is absent.
-                    OSSplit = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion").GetValue("BuildLabEx").ToString().Split(".".ToCharArray());
+                    OSSplit = currentVersionKey.GetValue("BuildLabEx").ToString().Split(".".ToCharArray());
                     _osUBR = OSSplit[1];
                 }
             }
@@ -286,6 +288,10 @@ namespace BrisaZa.Models
                 if (DebugLog.IsDebug)
                     DebugLog.LogDebugMessage("Exception instantiating Action for OS Details: " + ex.Message, DebugLog.IndentType.None);
                 
+            }
+            finally
+            {
+                currentVersionKey?.Dispose();
             }
 
             
@@ -347,10 +353,13 @@ namespace BrisaZa.Models
                     try
                     {
                         // Office progress is posted from a worker thread while other tasks update
-                        // the same OverallProgress.
+                        // the same OverallProgress, so each update holds its lock.
                         StateDataHelper.StateDataHandlerObject?.PostUpdateActionStatus((int)StateDataHelper.ActionsIDs.OfficeActivationStatus, StateData_ActionStatus.STARTED, null, 0, StateDataHelper.StateDataOverallProgress.OverallProgress);
                         _myOfficeStatus.CheckOfficeStatus();
-                        StateDataHelper.StateDataOverallProgress.OverallProgress += StateDataHelper.StateDataOverallProgress.ActionPercentage;
+                        lock (StateDataHelper.StateDataOverallProgress)
+                        {
+                            StateDataHelper.StateDataOverallProgress.OverallProgress += StateDataHelper.StateDataOverallProgress.ActionPercentage;
+                        }
                         StateDataHelper.StateDataHandlerObject?.PostUpdateActionStatus((int)StateDataHelper.ActionsIDs.OfficeActivationStatus, StateData_ActionStatus.FINISHED, null, 100, StateDataHelper.StateDataOverallProgress.OverallProgress);
 
                         // A null version list is reported as a single PASSED result with the text
@@ -423,11 +432,14 @@ namespace BrisaZa.Models
                     {
                         StateDataHelper.StateDataHandlerObject?.PostUpdateActionStatus((int)StateDataHelper.ActionsIDs.AntivirusStatus, StateData_ActionStatus.STARTED, null, 0, StateDataHelper.StateDataOverallProgress.OverallProgress);
                         _myAntivirusStatus.CheckAntivirusStatus();
-                        StateDataHelper.StateDataOverallProgress.OverallProgress += StateDataHelper.StateDataOverallProgress.ActionPercentage;
+                        lock (StateDataHelper.StateDataOverallProgress)
+                        {
+                            StateDataHelper.StateDataOverallProgress.OverallProgress += StateDataHelper.StateDataOverallProgress.ActionPercentage;
+                        }
                         StateDataHelper.StateDataHandlerObject?.PostUpdateActionStatus((int)StateDataHelper.ActionsIDs.AntivirusStatus, StateData_ActionStatus.FINISHED, null, 100, StateDataHelper.StateDataOverallProgress.OverallProgress);
 
                         // An empty list yields a single FAILED result without a status text. A
-                        // null list throws here and is swallowed, so no result is added.
+                        // null list throws here and is logged, so no result is added.
                         if (_myAntivirusStatus.InstalledVersions.Count() == 0)
                         {
                             string currentStatus = CommonUtils.GetTranslationFor("OSC_Not_Installed");                            
@@ -459,7 +471,8 @@ namespace BrisaZa.Models
                     }
                     catch (Exception cx)
                     {
-
+                        if (DebugLog.IsDebug)
+                            DebugLog.LogDebugMessage("Exception in antivirus status task: " + cx.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -511,7 +524,7 @@ namespace BrisaZa.Models
                     try
                     {
                         // TestRunningVMInstance must be assigned before RunScan. Otherwise this
-                        // line throws, the catch swallows it, and the report stays null.
+                        // line throws, the catch logs it, and the report stays null.
                         _testRunningVM.BITSDiagnosticRunning = Visibility.Visible;
                         // The report field is read by UpdateStatus only after WaitAll. A null
                         // report is passed on as is.
@@ -520,7 +533,8 @@ namespace BrisaZa.Models
                         _testRunningVM.BITSDiagnosticFinished = Visibility.Visible;
                     } catch (Exception Ex)
                     {
-
+                        if (DebugLog.IsDebug)
+                            DebugLog.LogDebugMessage("Exception in EasyFix task: " + Ex.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -536,7 +550,8 @@ namespace BrisaZa.Models
                     }
                     catch (Exception Ex)
                     {
-
+                        if (DebugLog.IsDebug)
+                            DebugLog.LogDebugMessage("Exception in EasyFix task: " + Ex.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -552,7 +567,8 @@ namespace BrisaZa.Models
                     }
                     catch (Exception Ex)
                     {
-
+                        if (DebugLog.IsDebug)
+                            DebugLog.LogDebugMessage("Exception in EasyFix task: " + Ex.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -569,7 +585,8 @@ namespace BrisaZa.Models
                     }
                     catch (Exception Ex)
                     {
-
+                        if (DebugLog.IsDebug)
+                            DebugLog.LogDebugMessage("Exception in EasyFix task: " + Ex.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -585,7 +602,8 @@ namespace BrisaZa.Models
                     }
                     catch (Exception Ex)
                     {
-
+                        if (DebugLog.IsDebug)
+                            DebugLog.LogDebugMessage("Exception in EasyFix task: " + Ex.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -911,10 +929,10 @@ namespace BrisaZa.Models
             StateData_StatusResult result = StateData_StatusResult.FAILED;
             try
             {
-                OfficeInfo[] offices = _myOfficeStatus.InstalledVersions;
+                OfficeInfo[] offices = _myOfficeStatus.InstalledVersions ?? new OfficeInfo[0];
 
-                // An empty list gives 0 == 0 and therefore PASSED. A null list throws and keeps
-                // FAILED.
+                // An empty list gives 0 == 0 and therefore PASSED. A null list, Office not
+                // installed, counts as empty, as the Office task reports it.
                 int licensedOfficeCount = offices.Count(officeInstance => officeInstance.Licensed == true);
 
                 int totalOfficeCount = offices.Count();
@@ -1010,16 +1028,17 @@ namespace BrisaZa.Models
                 // LicenseStatus = 1 selects licensed products only. A product counts as Windows
                 // when its description contains both "windows" and "operating system", ignoring
                 // case.
-                ManagementObjectSearcher objSearcher = new ManagementObjectSearcher(
-                "SELECT Description, LicenseStatus FROM SoftwareLicensingProduct WHERE LicenseStatus = 1");
-
-
-                foreach (ManagementObject obj in objSearcher.Get())
+                using (ManagementObjectSearcher objSearcher = new ManagementObjectSearcher(
+                "SELECT Description, LicenseStatus FROM SoftwareLicensingProduct WHERE LicenseStatus = 1"))
+                using (ManagementObjectCollection licensingProducts = objSearcher.Get())
                 {
-                    if (obj["Description"].ToString().ToLower().Contains("windows") && obj["Description"].ToString().ToLower().Contains("operating system"))
+                    foreach (ManagementObject obj in licensingProducts)
                     {
-                        result = CommonUtils.GetTranslationFor("OSC_Licensed");
-                        break;
+                        if (obj["Description"].ToString().ToLower().Contains("windows") && obj["Description"].ToString().ToLower().Contains("operating system"))
+                        {
+                            result = CommonUtils.GetTranslationFor("OSC_Licensed");
+                            break;
+                        }
                     }
                 }
                 if(result == _Error)

@@ -62,21 +62,24 @@ namespace BrisaZa.Models
 				// partition counts as free.
 				FreeSpace = Size;
 
-				ManagementObjectSearcher relationshipSearcher = new ManagementObjectSearcher(string.Format("associators of {{{0}}} where AssocClass = Win32_LogicalDiskToPartition", relativePath));
-				foreach (ManagementObject queryObj in relationshipSearcher.Get())
+				using (ManagementObjectSearcher relationshipSearcher = new ManagementObjectSearcher(string.Format("associators of {{{0}}} where AssocClass = Win32_LogicalDiskToPartition", relativePath)))
+				using (ManagementObjectCollection logicalDiskObjects = relationshipSearcher.Get())
 				{
-					LogicalDisk logicalDisk = new LogicalDisk();
+					foreach (ManagementObject queryObj in logicalDiskObjects)
+					{
+						LogicalDisk logicalDisk = new LogicalDisk();
 
-					logicalDisk.Name = Convert.ToString(queryObj.Properties["Name"].Value);
-					logicalDisk.FreeSpace = Convert.ToUInt64(queryObj.Properties["FreeSpace"].Value);
-					logicalDisk.Size = Convert.ToUInt64(queryObj.Properties["Size"].Value);
-					logicalDisk.VolumeName = Convert.ToString(queryObj.Properties["VolumeName"].Value);
+						logicalDisk.Name = Convert.ToString(queryObj.Properties["Name"].Value);
+						logicalDisk.FreeSpace = Convert.ToUInt64(queryObj.Properties["FreeSpace"].Value);
+						logicalDisk.Size = Convert.ToUInt64(queryObj.Properties["Size"].Value);
+						logicalDisk.VolumeName = Convert.ToString(queryObj.Properties["VolumeName"].Value);
 
-					logicalDisks.Add(logicalDisk);
+						logicalDisks.Add(logicalDisk);
 
-					// Computing FreeSpace
-					FreeSpace -= logicalDisk.Size;
-					FreeSpace += logicalDisk.FreeSpace;
+						// Computing FreeSpace
+						FreeSpace -= logicalDisk.Size;
+						FreeSpace += logicalDisk.FreeSpace;
+					}
 				}
 				if (logicalDisks.Count > 0)
 				{
@@ -129,32 +132,35 @@ namespace BrisaZa.Models
 				HasAssociatedPartition = false;
 				FreeSpace = Size; // FYI for N GB Disk Drive only (X GB approx) will be managed as it is computed via the Win32_LogicalDisk SIze and FreeSpace.
 
-				ManagementObjectSearcher relationshipSearcher = new ManagementObjectSearcher(string.Format("associators of {{{0}}} where AssocClass = Win32_DiskDriveToDiskPartition", relativePath));
-				foreach (ManagementObject queryObj in relationshipSearcher.Get())
+				using (ManagementObjectSearcher relationshipSearcher = new ManagementObjectSearcher(string.Format("associators of {{{0}}} where AssocClass = Win32_DiskDriveToDiskPartition", relativePath)))
+				using (ManagementObjectCollection partitionObjects = relationshipSearcher.Get())
 				{
-					DiskPartition diskPartition = new DiskPartition();
+					foreach (ManagementObject queryObj in partitionObjects)
+					{
+						DiskPartition diskPartition = new DiskPartition();
 
-					diskPartition.Index = Convert.ToUInt32(queryObj.Properties["Index"].Value);
+						diskPartition.Index = Convert.ToUInt32(queryObj.Properties["Index"].Value);
 
-					diskPartition.IsBootable = Convert.ToBoolean(queryObj.Properties["Bootable"].Value);
-					diskPartition.Bootable = diskPartition.IsBootable ? CommonUtils.GetTranslationFor("OSC_Yes") : CommonUtils.GetTranslationFor("OSC_No");
+						diskPartition.IsBootable = Convert.ToBoolean(queryObj.Properties["Bootable"].Value);
+						diskPartition.Bootable = diskPartition.IsBootable ? CommonUtils.GetTranslationFor("OSC_Yes") : CommonUtils.GetTranslationFor("OSC_No");
 
-					diskPartition.IsBootPartition = Convert.ToBoolean(queryObj.Properties["BootPartition"].Value);
-					diskPartition.BootPartition = diskPartition.IsBootPartition ? CommonUtils.GetTranslationFor("OSC_Yes") : CommonUtils.GetTranslationFor("OSC_No");
+						diskPartition.IsBootPartition = Convert.ToBoolean(queryObj.Properties["BootPartition"].Value);
+						diskPartition.BootPartition = diskPartition.IsBootPartition ? CommonUtils.GetTranslationFor("OSC_Yes") : CommonUtils.GetTranslationFor("OSC_No");
 
-					diskPartition.IsPrimaryPartition = Convert.ToBoolean(queryObj.Properties["PrimaryPartition"].Value);
-					diskPartition.PrimaryPartition = diskPartition.IsPrimaryPartition ? CommonUtils.GetTranslationFor("OSC_Yes") : CommonUtils.GetTranslationFor("OSC_No");
+						diskPartition.IsPrimaryPartition = Convert.ToBoolean(queryObj.Properties["PrimaryPartition"].Value);
+						diskPartition.PrimaryPartition = diskPartition.IsPrimaryPartition ? CommonUtils.GetTranslationFor("OSC_Yes") : CommonUtils.GetTranslationFor("OSC_No");
 
-					diskPartition.Size = Convert.ToUInt64(queryObj.Properties["Size"].Value);
+						diskPartition.Size = Convert.ToUInt64(queryObj.Properties["Size"].Value);
 					
-					// Has to run before the partition's FreeSpace is read below.
-					diskPartition.AssociateLogicalDisk(queryObj.Path.RelativePath); // Logical Disk := "DeviceID" property of Win32_LogicalDisk association class of Win32_DiskPartition
+						// Has to run before the partition's FreeSpace is read below.
+						diskPartition.AssociateLogicalDisk(queryObj.Path.RelativePath); // Logical Disk := "DeviceID" property of Win32_LogicalDisk association class of Win32_DiskPartition
 
-					diskPartitions.Add(diskPartition);
+						diskPartitions.Add(diskPartition);
 					
-					// Computing FreeSpace
-					FreeSpace -= diskPartition.Size;
-					FreeSpace += diskPartition.FreeSpace;
+						// Computing FreeSpace
+						FreeSpace -= diskPartition.Size;
+						FreeSpace += diskPartition.FreeSpace;
+					}
 				}
 				if (diskPartitions.Count > 0)
 				{
@@ -191,25 +197,28 @@ namespace BrisaZa.Models
 			{
 				physicalDiskDrives.Clear();
 
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE MediaType Like '%Fixed%'");
-				foreach (ManagementObject queryObj in searcher.Get())
+				using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE MediaType Like '%Fixed%'"))
+				using (ManagementObjectCollection diskDriveObjects = searcher.Get())
 				{
-					PhysicalDiskDrive physicalDiskDrive = new PhysicalDiskDrive();
+					foreach (ManagementObject queryObj in diskDriveObjects)
+					{
+						PhysicalDiskDrive physicalDiskDrive = new PhysicalDiskDrive();
 					
-					physicalDiskDrive.Caption = Convert.ToString(queryObj.Properties["Caption"].Value); 
-					physicalDiskDrive.FirmwareRevision = Convert.ToString(queryObj.Properties["FirmwareRevision"].Value);
-					physicalDiskDrive.Index = Convert.ToUInt32(queryObj.Properties["Index"].Value);
-					physicalDiskDrive.InterfaceType = Convert.ToString(queryObj.Properties["InterfaceType"].Value);
-					physicalDiskDrive.Manufacturer = Convert.ToString(queryObj.Properties["Manufacturer"].Value);
-					physicalDiskDrive.Model = Convert.ToString(queryObj.Properties["Model"].Value);					
-					physicalDiskDrive.Name = Convert.ToString(queryObj.Properties["Name"].Value);
-					physicalDiskDrive.Partitions = Convert.ToUInt32(queryObj.Properties["Partitions"].Value);
-					physicalDiskDrive.SerialNumber = Convert.ToString(queryObj.Properties["SerialNumber"].Value);
-					physicalDiskDrive.Size = Convert.ToUInt64(queryObj.Properties["Size"].Value);
+						physicalDiskDrive.Caption = Convert.ToString(queryObj.Properties["Caption"].Value); 
+						physicalDiskDrive.FirmwareRevision = Convert.ToString(queryObj.Properties["FirmwareRevision"].Value);
+						physicalDiskDrive.Index = Convert.ToUInt32(queryObj.Properties["Index"].Value);
+						physicalDiskDrive.InterfaceType = Convert.ToString(queryObj.Properties["InterfaceType"].Value);
+						physicalDiskDrive.Manufacturer = Convert.ToString(queryObj.Properties["Manufacturer"].Value);
+						physicalDiskDrive.Model = Convert.ToString(queryObj.Properties["Model"].Value);					
+						physicalDiskDrive.Name = Convert.ToString(queryObj.Properties["Name"].Value);
+						physicalDiskDrive.Partitions = Convert.ToUInt32(queryObj.Properties["Partitions"].Value);
+						physicalDiskDrive.SerialNumber = Convert.ToString(queryObj.Properties["SerialNumber"].Value);
+						physicalDiskDrive.Size = Convert.ToUInt64(queryObj.Properties["Size"].Value);
 
-					physicalDiskDrive.AssociatePartitions(queryObj.Path.RelativePath); // DiskPartitions := "DeviceID" property of Win32_DiskPartition association class of Win32_DiskDrive
+						physicalDiskDrive.AssociatePartitions(queryObj.Path.RelativePath); // DiskPartitions := "DeviceID" property of Win32_DiskPartition association class of Win32_DiskDrive
 					
-					physicalDiskDrives.Add(physicalDiskDrive);
+						physicalDiskDrives.Add(physicalDiskDrive);
+					}
 				}
 			}
 			catch (Exception ex)

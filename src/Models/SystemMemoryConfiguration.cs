@@ -29,44 +29,56 @@ namespace BrisaZa.Models
                 }
                 this.installedMemory = 0;
                 this.physicalMemoryArray = new PhysicalMemoryArray();
-                ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM win32_PhysicalMemoryArray");
-                foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+                using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher("SELECT * FROM win32_PhysicalMemoryArray"))
+                using (ManagementObjectCollection memoryArrays = managementObjectSearcher.Get())
                 {
-                    // When several arrays are reported, the last one overwrites the earlier
-                    // values.
-                    this.physicalMemoryArray.MemoryDevices = byte.Parse(managementObject["MemoryDevices"].ToString());
-                    try
+                    foreach (ManagementObject managementObject in memoryArrays)
                     {
-                        // MaxCapacityEx is tried first; when it fails to parse, MaxCapacity is
-                        // used instead.
-                        this.physicalMemoryArray.MaxCapacity = ulong.Parse(managementObject["MaxCapacityEx"].ToString());
-                    }
-                    catch
-                    {
-                        this.physicalMemoryArray.MaxCapacity = ulong.Parse(managementObject["MaxCapacity"].ToString());
+                        // When several arrays are reported, the last one overwrites the earlier
+                        // values.
+                        this.physicalMemoryArray.MemoryDevices = byte.Parse(managementObject["MemoryDevices"].ToString());
+                        try
+                        {
+                            // MaxCapacityEx is tried first; when it fails to parse, MaxCapacity is
+                            // used instead.
+                            this.physicalMemoryArray.MaxCapacity = ulong.Parse(managementObject["MaxCapacityEx"].ToString());
+                        }
+                        catch
+                        {
+                            this.physicalMemoryArray.MaxCapacity = ulong.Parse(managementObject["MaxCapacity"].ToString());
+                        }
                     }
                 }
                 // Holds one entry for each slot the array reports, whether filled or not.
                 this.arrayMemoryBanks = new MemoryBank[physicalMemoryArray.MemoryDevices];
                 byte index = 0;
-                ManagementObjectSearcher managementObjectSearcher2 = new ManagementObjectSearcher("SELECT * FROM win32_PhysicalMemory");
-                foreach (ManagementObject managementObject in managementObjectSearcher2.Get())
+                using (ManagementObjectSearcher managementObjectSearcher2 = new ManagementObjectSearcher("SELECT * FROM win32_PhysicalMemory"))
+                using (ManagementObjectCollection memoryModules = managementObjectSearcher2.Get())
                 {
-                    MemoryBank memoryBank = new MemoryBank();
-                    // Modules are placed in slots by the order WMI returns them, not by
-                    // DeviceLocator. If more modules are returned than slots, the store below
-                    // throws, and the catch leaves the remaining entries null.
-                    memoryBank.Index = index++;
-                    memoryBank.Label = string.Format(CommonUtils.GetTranslationFor("OSC_Physical_Installed_Memory_Bank"), memoryBank.Index);
-                    memoryBank.Capacity = ulong.Parse(managementObject["Capacity"].ToString());
-                    memoryBank.Manufacturer = managementObject["Manufacturer"].ToString();
-                    memoryBank.Speed = uint.Parse(managementObject["Speed"].ToString());
-                    memoryBank.Status = CommonUtils.GetTranslationFor("OSC_Memory_Bank_Used");
-                    memoryBank.DeviceLocator = managementObject["DeviceLocator"].ToString();
-                    // Total in bytes, for example two 8589934592-byte modules give 17179869184.
-                    this.installedMemory += memoryBank.Capacity;
+                    foreach (ManagementObject managementObject in memoryModules)
+                    {
+                        MemoryBank memoryBank = new MemoryBank();
+                        // Modules are placed in slots by the order WMI returns them, not by
+                        // DeviceLocator. If more modules are returned than slots, the array grows
+                        // to hold them.
+                        memoryBank.Index = index++;
+                        memoryBank.Label = string.Format(CommonUtils.GetTranslationFor("OSC_Physical_Installed_Memory_Bank"), memoryBank.Index);
+                        memoryBank.Capacity = ulong.Parse(managementObject["Capacity"].ToString());
+                        // A module that reports no manufacturer or speed keeps "" and 0, as an
+                        // empty slot does.
+                        memoryBank.Manufacturer = Convert.ToString(managementObject["Manufacturer"]);
+                        memoryBank.Speed = Convert.ToUInt32(managementObject["Speed"]);
+                        memoryBank.Status = CommonUtils.GetTranslationFor("OSC_Memory_Bank_Used");
+                        memoryBank.DeviceLocator = Convert.ToString(managementObject["DeviceLocator"]);
+                        // Total in bytes, for example two 8589934592-byte modules give 17179869184.
+                        this.installedMemory += memoryBank.Capacity;
 
-                    this.arrayMemoryBanks[memoryBank.Index] = memoryBank;
+                        if (memoryBank.Index >= this.arrayMemoryBanks.Length)
+                        {
+                            Array.Resize(ref this.arrayMemoryBanks, memoryBank.Index + 1);
+                        }
+                        this.arrayMemoryBanks[memoryBank.Index] = memoryBank;
+                    }
                 }
 
                 // Any slot that no module filled gets a placeholder marked empty, so callers never

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using BrisaZa.Models;
 using Xunit;
 
@@ -25,7 +24,8 @@ namespace BrisaZa.Tests
             OfficeInfo office = new OfficeInfo { Version = "16" };
 
             Assert.Equal("Office 2016", office.Name);
-            Assert.Throws<KeyNotFoundException>(() => new OfficeInfo { Version = "13" });
+            // A version the table lacks, as Office 2019 reports, still gives a name.
+            Assert.Equal("Office 19", new OfficeInfo { Version = "19" }.Name);
         }
     }
 }
