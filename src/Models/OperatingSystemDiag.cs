@@ -62,11 +62,11 @@ namespace BrisaZa.Models
         public OperatingSystemDiag()
         {
             // The locale must hold a '-', as in "en-US"; the part before it becomes the language
-            // and the part after it the region. A locale without '-' makes StaData[1] throw here
-            // in the constructor.
-            string[] StaData = CommonUtils.CurrentLocale.Split('-');
-            string lang = StaData[0];
-            string region = StaData[1];
+            // and the part after it the region. A locale without '-' makes localeParts[1] throw
+            // here in the constructor.
+            string[] localeParts = CommonUtils.CurrentLocale.Split('-');
+            string lang = localeParts[0];
+            string region = localeParts[1];
             
             StateDataHelper.StateDataHandlerObject = new StateDataHandler(CommandLineParser.SessionId,
                                                                                     CommandLineParser.IsStateDataEnabled,
@@ -199,7 +199,7 @@ namespace BrisaZa.Models
                     {
                         _myPhysicalDriveManager.SearchPhysicalDiskDrives();
                     }
-                    catch(Exception wx)
+                    catch(Exception)
                     {
 
                     }
@@ -379,7 +379,7 @@ namespace BrisaZa.Models
                             StateDataHelper.StateDataHandlerObject?.AddActionResult((int)StateDataHelper.ActionsIDs.OfficeActivationStatus, "BrisaZa_OfficeActivation", CommonUtils.GetTranslationFor("OSC_Office_Status_List"), StateData_ResultId.PASSED, CommonUtils.GetTranslationFor("OSC_Not_Installed"));
                         }
                     }
-                    catch (Exception gx)
+                    catch (Exception)
                     {
 
                     }
@@ -407,7 +407,7 @@ namespace BrisaZa.Models
                     {
                         _myHPSoftware.LoadHPSoftwareList();
                     }
-                    catch(Exception xxxx)
+                    catch(Exception)
                     {
 
                     }
@@ -469,10 +469,10 @@ namespace BrisaZa.Models
                             }
                         }
                     }
-                    catch (Exception cx)
+                    catch (Exception ex)
                     {
                         if (DebugLog.IsDebug)
-                            DebugLog.LogDebugMessage("Exception in antivirus status task: " + cx.Message, DebugLog.IndentType.None);
+                            DebugLog.LogDebugMessage("Exception in antivirus status task: " + ex.Message, DebugLog.IndentType.None);
                     }
                 };
                 updateTasks.Add(new Task(action, cancellationToken));
@@ -496,7 +496,7 @@ namespace BrisaZa.Models
                     {
                         _myLoginInformation.GetLoginInformation();
                     }
-                    catch (Exception cx)
+                    catch (Exception)
                     {
 
                     }
