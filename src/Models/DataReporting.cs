@@ -180,7 +180,7 @@ namespace BrisaZa.Models
 					}
 					// Assumes the five repair types are numbered 0 to 4, mapping their counts to
 					// indices 18 to 22.
-					for(EasyFixType easyFixType = EasyFixType.BITSDiagnostic; (int)easyFixType <= 4; easyFixType++)
+					for(EasyFixType easyFixType = EasyFixType.BITSDiagnostic; easyFixType <= EasyFixType.WindowsUpdateDiagnostic; easyFixType++)
 					{
 						_Property fixedProperty = new _Property
 						{

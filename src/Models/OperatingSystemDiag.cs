@@ -112,7 +112,7 @@ namespace BrisaZa.Models
             StateDataHelper.StateDataHandlerObject.AddAction((int)ActionsIDs.AntivirusStatus, CommonUtils.GetTranslationFor("OSC_State_Data_Antivirus_Status"), StateData_ActionType.TEST, null);
 
             //Step 2 : Initialize status of the test (In percentage)
-            int actionNumber = 8;
+            int actionNumber = (int)ActionsIDs.NumActions;
 
             // Splits 100 percent among the eight actions. Each action gets ActionPercentage while
             // it runs and ActionResultsPercentage when its result is posted. The custom messages
@@ -791,7 +791,7 @@ namespace BrisaZa.Models
                 for (StateDataHelper.ActionsIDs testCounter = StateDataHelper.ActionsIDs.BITSDiagnostic; testCounter <= StateDataHelper.ActionsIDs.AntivirusStatus; ++testCounter) //The EasyFix actionIDs are 0 to 4, the status checks follow.
                 {
                     ActionValue = (int)testCounter;
-                    if ((int)testCounter <= 4) //We process the EasyFix results separately
+                    if (testCounter <= StateDataHelper.ActionsIDs.WindowsUpdateDiagnostic) //We process the EasyFix results separately
                     {
                         List<EasyFixDiagnosticResult> fixResult = _easyFixDiagnosticResults.GetEasyFixDiagnosticResults((EasyFixType)ActionValue);
                         // The -1 starting values keep a null result list apart from an empty one.
