@@ -30,7 +30,7 @@ namespace BrisaZa.Models
             // Characters 38 and 61 are '&' and '=', used to split the query string into key=value
             // pairs.
             char[] ampSplit = new char[] { (Char)38 };
-            char[] colonSplit = new char[] { (Char)61 };
+            char[] equalsSplit = new char[] { (Char)61 };
 
             string name = string.Empty;
             string value = string.Empty;
@@ -115,7 +115,7 @@ namespace BrisaZa.Models
                     foreach (string keyValue in parameters)
                     {
                         //each entry in the query string is a key value pair seperated by =
-                        string[] keyPlusValue = keyValue.Split(colonSplit, 2);
+                        string[] keyPlusValue = keyValue.Split(equalsSplit, 2);
                         int kvLength = keyPlusValue.Length;
                         name = keyPlusValue[0];
                         value = kvLength == 1 ? "" : keyPlusValue[1];
