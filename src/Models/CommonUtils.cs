@@ -311,7 +311,7 @@ namespace BrisaZa.Models
 		{
 			// Keeps just the file name of the theme path without its extension, e.g.
 			// "C:\\...\\aero.theme" gives "aero".
-			string retVal = ((string)Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\Microsoft\\Windows\\CurrentVersion\\Themes", "CurrentTheme", string.Empty)).Split('\\').Last().Split('.').First().ToString();
+			string retVal = ((string)Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\Microsoft\\Windows\\CurrentVersion\\Themes", "CurrentTheme", string.Empty)).Split('\\').Last().Split('.').First();
 			return retVal;
 		}
 	}

@@ -68,7 +68,7 @@ namespace BrisaZa.Models
                             if (isHPSoftware(displayName, publisher))
                             {
                                 SoftwareItem hpDriver = new SoftwareItem();
-                                hpDriver.Name = displayName.ToString();
+                                hpDriver.Name = displayName;
                                 // The publisher is stored as a fixed string, so every matched variant
                                 // of the vendor name reads the same in the output.
                                 hpDriver.Publisher = "HP Inc.";
@@ -136,7 +136,7 @@ namespace BrisaZa.Models
                                 if (isHPSoftware(displayName, publisher))
                                 {
                                     SoftwareItem hpSoftware = new SoftwareItem();
-                                    hpSoftware.Name = displayName.ToString();
+                                    hpSoftware.Name = displayName;
                                     hpSoftware.Publisher = "HP Inc.";
                                     hpSoftware.Version = Convert.ToString(software.GetValue("DisplayVersion"));
                                     _hpSoftwareList.Add(hpSoftware);

@@ -90,11 +90,11 @@ namespace BrisaZa.ViewModels
                         // created just for this check.
                         if (DesignerProperties.GetIsInDesignMode(new DependencyObject()))
                         {
-                            Navigator.NavigateToUserControl((UserControl)CommonUtils.GetOperatingSystemInfoPage());
+                            Navigator.NavigateToUserControl(CommonUtils.GetOperatingSystemInfoPage());
                         }
                         else if (_overlayvisible == Visibility.Collapsed)
                         {
-                            Navigator.NavigateToUserControl((UserControl)CommonUtils.GetTestRunningPage());
+                            Navigator.NavigateToUserControl(CommonUtils.GetTestRunningPage());
                         }
                     }
                     catch (Exception exception)
@@ -214,7 +214,7 @@ namespace BrisaZa.ViewModels
 
         internal void RunSilentMode()
         {
-            Navigator.NavigateToUserControl((UserControl)CommonUtils.GetTestRunningPage());
+            Navigator.NavigateToUserControl(CommonUtils.GetTestRunningPage());
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace BrisaZa.ViewModels
 
         private void HandleRecheckButton(object sender)
         {
-            Navigator.NavigateToUserControl((UserControl)CommonUtils.GetTestRunningPage());
+            Navigator.NavigateToUserControl(CommonUtils.GetTestRunningPage());
         }
 
         /// <summary>

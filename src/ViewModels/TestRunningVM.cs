@@ -124,7 +124,7 @@ namespace BrisaZa.ViewModels
             try
             {
                 // After the check is done, jump to results screen
-                Navigator.NavigateToUserControl((UserControl)CommonUtils.GetOperatingSystemInfoPage());
+                Navigator.NavigateToUserControl(CommonUtils.GetOperatingSystemInfoPage());
             }
             catch (Exception e2)
             {

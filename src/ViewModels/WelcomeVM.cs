@@ -102,7 +102,7 @@ namespace BrisaZa.ViewModels
             {
                 // The overlay is hidden before navigating so it does not cover the progress page.
                 Navigator.SetOverlayVisibility(false);
-                Navigator.NavigateToUserControl((UserControl)CommonUtils.GetTestRunningPage());
+                Navigator.NavigateToUserControl(CommonUtils.GetTestRunningPage());
             }
             catch (Exception e)
             {
