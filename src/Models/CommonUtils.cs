@@ -142,7 +142,7 @@ namespace BrisaZa.Models
 					Arguments = launcherKey
 				};
 
-				var currDir1 = Directory.GetCurrentDirectory();
+				var currentDirectory = Directory.GetCurrentDirectory();
 				// Process.Start resolves the bare file name against the working directory, so this
 				// has to come before the start.
 				Directory.SetCurrentDirectory(HPSACommon.ParentPath);
@@ -152,7 +152,7 @@ namespace BrisaZa.Models
 				}
 				finally
 				{
-					Directory.SetCurrentDirectory(currDir1);
+					Directory.SetCurrentDirectory(currentDirectory);
 				}
 			}
 			catch (Exception ex)

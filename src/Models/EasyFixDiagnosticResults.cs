@@ -168,9 +168,9 @@ namespace BrisaZa.Models
 
                             // Both placeholders take the same translated word, so "%DeviceType%
                             // %DeviceName%" becomes that word twice.
-                            string p1 = CommonUtils.GetTranslationFor("OSC_Device");
-                            result.HPInternalTaskDescription = result.HPInternalTaskDescription.Replace("%DeviceType%", p1);
-                            result.HPInternalTaskDescription = result.HPInternalTaskDescription.Replace("%DeviceName%", p1);
+                            string deviceText = CommonUtils.GetTranslationFor("OSC_Device");
+                            result.HPInternalTaskDescription = result.HPInternalTaskDescription.Replace("%DeviceType%", deviceText);
+                            result.HPInternalTaskDescription = result.HPInternalTaskDescription.Replace("%DeviceName%", deviceText);
                             resultList.Add(result);
                             StateDataHelper.StateDataHandlerObject?.AddActionResult((int)easyFixType, rootCauseInformation.ID, result.HPInternalTaskDescription, result.HPInternalResultId, null);
                         }

@@ -188,7 +188,7 @@ namespace BrisaZa.Views.Controls
 
 
 			int BackgroundBitsMajorVersion;
-			int BackgroundBitsMinorVersion;
+			int BackgroundBitsBuildNumber;
 			using (Microsoft.Win32.RegistryKey currentVersion = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion"))
 			{
 				// Takes the second word of the product name as the major version, e.g. "Windows 10
@@ -197,10 +197,10 @@ namespace BrisaZa.Views.Controls
 				int.TryParse(currentVersion.GetValue("ProductName").ToString().Split(" .-".ToCharArray())[1], out BackgroundBitsMajorVersion);
 				// The build number is the text before the first dot of BuildLabEx, e.g.
 				// "19041.1.amd64fre" gives 19041.
-				BackgroundBitsMinorVersion = int.Parse(currentVersion.GetValue("BuildLabEx").ToString().Split(".".ToCharArray())[0]);
+				BackgroundBitsBuildNumber = int.Parse(currentVersion.GetValue("BuildLabEx").ToString().Split(".".ToCharArray())[0]);
 			}
 			// The message is shown only on Windows 10 or later from build 10240 on.
-			bool shouldShowBITSMessage = BackgroundBitsMajorVersion >= 10 && (BackgroundBitsMinorVersion >= 10240);
+			bool shouldShowBITSMessage = BackgroundBitsMajorVersion >= 10 && (BackgroundBitsBuildNumber >= 10240);
 
 			// Hidden keeps the border's space, so a negative top margin pulls the grid below up by
 			// 45 to cover the gap.
