@@ -105,7 +105,7 @@ namespace BrisaZa.Models
 
                 // Intervals under 5 seconds are raised to the default of 5, which keeps the
                 // progress timer from firing too often.
-                if (Val == null || Val.GetType() != typeof(System.Int32) || Convert.ToDouble(Val) < 5)
+                if (Val == null || Val.GetType() != typeof(System.Int32) || Convert.ToDouble(Val) < _defaultStateDataPostingInterval)
                 {
                     var nkey = @"SOFTWARE\" + hpPath + @"\HPActiveSupport\Resources\BrisaZa";
                     using (RegistryKey key = Registry.LocalMachine.OpenSubKey(nkey, true))

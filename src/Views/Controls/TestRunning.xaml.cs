@@ -200,7 +200,7 @@ namespace BrisaZa.Views.Controls
 				BackgroundBitsBuildNumber = int.Parse(currentVersion.GetValue("BuildLabEx").ToString().Split(".".ToCharArray())[0]);
 			}
 			// The message is shown only on Windows 10 or later from build 10240 on.
-			bool shouldShowBITSMessage = BackgroundBitsMajorVersion >= 10 && (BackgroundBitsBuildNumber >= 10240);
+			bool shouldShowBITSMessage = BackgroundBitsMajorVersion >= (int)Models.SupportedWindowsVersion.Windows10 && (BackgroundBitsBuildNumber >= (int)Models.WindowsSpecificBuildRequired.EasyFixBITS);
 
 			// Hidden keeps the border's space, so a negative top margin pulls the grid below up by
 			// 45 to cover the gap.
